@@ -42,7 +42,7 @@ public class CDifficultyButton : CGuiControl
 	{
 		EGameDifficulty newDifficulty = m_GameDifficulty;
 
-		if (position.y > sender.transform.position.y && m_GameDifficulty > EGameDifficulty.Rotten)
+		if (position.y > sender.transform.position.y && m_GameDifficulty > EGameDifficulty.Easy)
 		{
 			newDifficulty = (EGameDifficulty)(((int)m_GameDifficulty) - 1);
 		}

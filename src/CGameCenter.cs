@@ -96,6 +96,7 @@ public class CGameCenter : MonoBehaviour {
         if (!IsInitialized()) {
             return;
         }
+        ResetAchievementsAndroid();
     }
     private void ResetAchievementsAndroid() {
         WWWForm wWWForm = new WWWForm();
@@ -113,9 +114,10 @@ public class CGameCenter : MonoBehaviour {
         if (!IsInitialized()) {
             return;
         }
+        string key;
         switch (gameType) {
         case EGameType.Normal:
-            string key = m_SingleBestScoresKey;
+            key = m_SingleBestScoresKey;
             break;
         case EGameType.Career:
             key = m_CareerBestScoresKey;
@@ -123,6 +125,7 @@ public class CGameCenter : MonoBehaviour {
         default:
             throw new Exception();
         }
+        PlayGameServices.submitScore(key, score);
     }
     public void SaveAchievement(CGameCenter.EAchievement achievement) {
         if (!IsInitialized()) {

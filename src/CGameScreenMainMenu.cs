@@ -159,7 +159,7 @@ public class CGameScreenMainMenu : CGameScreen
 	
 	private void OnPurchasedProductsChanged()
 	{
-		if (m_GameScreenState == EGameScreenState.Active)
+		if (m_GameScreenState == EGameScreenState.ACTIVATED)
 		{
 			if (m_GameLogic.m_InAppPurchasing.IsProductPurchased(EProductType.GetRidOfAds))
 			{

@@ -1,0 +1,5 @@
+public enum EAdvertisingType
+{
+    Chartboost,
+    SponsorPay
+}

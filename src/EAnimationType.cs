@@ -1,0 +1,5 @@
+public enum EAnimationType
+{
+    Move,
+    Zoom
+}

@@ -1,0 +1,7 @@
+public enum EDoorsState
+{
+    Opening,
+    Opened,
+    Closing,
+    Closed
+}

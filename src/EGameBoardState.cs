@@ -1,0 +1,5 @@
+public enum EGameBoardState
+{
+    NO_GAME,
+    IN_GAME
+}

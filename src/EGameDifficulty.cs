@@ -1,0 +1,6 @@
+public enum EGameDifficulty
+{
+    Easy,
+    Medium,
+    Hard
+}

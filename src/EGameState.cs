@@ -1,0 +1,7 @@
+public enum EGameState
+{
+    None,
+    Play,
+    Pause,
+    End
+}

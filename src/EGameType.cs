@@ -1,0 +1,5 @@
+public enum EGameType
+{
+    Normal,
+    Career
+}

@@ -1,0 +1,11 @@
+public enum EPinchColor
+{
+    Red,
+    Green,
+    Blue,
+    Yellow,
+    Purple,
+    Cyan,
+    Orange,
+    Pink
+}

@@ -1,0 +1,6 @@
+public enum ETouchColliderType
+{
+    AABB,
+    OBB,
+    CIRCLE
+}

@@ -1,0 +1,5 @@
+public enum ETutorialType
+{
+    Game,
+    Career
+}
