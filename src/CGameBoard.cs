@@ -404,6 +404,11 @@ public class CGameBoard : CGameScreen
         }
     }
 
+    protected override void OnActivatingInternal()
+    {
+        m_ShowGameBoardAnimator.SetToFinishState();
+    }
+
     protected override void OnActivatedInternal()
     {
         if (m_GameState == EGameState.Pause)
