@@ -57,7 +57,8 @@ public static class Scene
             {
                 string name = field.Name.Substring(2);
                 AudioSource source = Obj(name, audio, 0f, 0f).AddComponent<AudioSource>();
-                source.clip = new AudioClip(name);
+                source.clip = new AudioClip(name, 1f);
+                source.loop = name.Contains("Music");
                 field.SetValue(audio, source);
             }
         }
@@ -372,7 +373,7 @@ public static class Scene
         tutorial.m_ShowHideAnimator = ShowHide(tutorial, new Vector2(0f, 256f), new Vector2(0f, 800f));
         tutorial.m_DisableTutorialButton = Control<CGuiButton>("DisableTutorialButton", tutorial, -90f, 199f, 100f, 60f);
         tutorial.m_SkipTutorialButton = Control<CGuiButton>("SkipTutorialButton", tutorial, 135f, 199f, 100f, 60f);
-        tutorial.m_MainMenuHelpButton = Control<CGuiButton>("MainMenuHelpButton", tutorial, 300f, 199f, 80f, 60f);
+        tutorial.m_MainMenuHelpButton = Control<CGuiButton>("MainMenuHelpButton", tutorial, 300f, 250f, 80f, 60f);
 
         CTutorialAnimation hand = Obj("Hand", tutorial, 0f, 0f).AddComponent<CTutorialAnimation>();
         hand.m_Texture = hand.gameObject.AddComponent<tk2dSprite>();

@@ -97,10 +97,14 @@ public class CTutorialStep : MonoBehaviour
         }
     }
 
-    // The part held by Pause plays again from its start
+    // The part held by Pause plays again from its start; a stopped step plays again
     public void UnPause()
     {
-        if (m_IsPaused)
+        if (!m_IsPlaying)
+        {
+            Prepare();
+        }
+        else if (m_IsPaused)
         {
             m_IsPaused = false;
             PlayPart();

@@ -82,23 +82,33 @@ namespace UnityEngine
 
     public sealed class AudioClip : Object
     {
-        public AudioClip(string name)
+        public float length { get; private set; }
+
+        public AudioClip(string name, float length)
         {
             this.name = name;
+            this.length = length;
         }
     }
 
-    // Plays silently: isPlaying from Play until Stop or Pause.
+    // Plays silently: isPlaying from Play until Stop or Pause, or until the clip's length has passed unless it loops.
     public sealed class AudioSource : Behaviour
     {
         public AudioClip clip;
         public float volume = 1f;
+        public bool loop;
 
-        public bool isPlaying { get; private set; }
+        private bool m_Playing;
+        private float m_StartTime;
 
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
-        public void Pause() { isPlaying = false; }
+        public bool isPlaying
+        {
+            get { return m_Playing && (loop || clip == null || Time.time - m_StartTime < clip.length); }
+        }
+
+        public void Play() { m_Playing = true; m_StartTime = Time.time; }
+        public void Stop() { m_Playing = false; }
+        public void Pause() { m_Playing = false; }
 
         public void PlayOneShot(AudioClip clip)
         {

@@ -96,8 +96,16 @@ namespace UnityEngine
         public static readonly List<string> LabelsThisFrame = new List<string>();
         public static Matrix4x4 matrix = Matrix4x4.identity;
 
-        public static void Label(Rect position, string text) { LabelsThisFrame.Add(text); }
-        public static void Label(Rect position, string text, GUIStyle style) { LabelsThisFrame.Add(text); }
+        public static void Label(Rect position, string text, GUIStyle style) { Label(position, text); }
+
+        // Keeps the labels that fall on the screen.
+        public static void Label(Rect position, string text)
+        {
+            if (position.x + position.width > 0f && position.x < Screen.width && position.y + position.height > 0f && position.y < Screen.height)
+            {
+                LabelsThisFrame.Add(text);
+            }
+        }
     }
 
     public sealed class GUIStyleState

@@ -1,4 +1,4 @@
-// Stand-in for the Unity 4 engine's (UnityEngine) WWW: a real request on a background task; mapped hosts go to this machine.
+// Stand-in for the Unity 4 engine's (UnityEngine) WWW: a real request (a file at once, HTTP in the background); mapped hosts go to this machine.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -51,7 +51,7 @@ namespace UnityEngine
         public WWW(string url, WWWForm form)
         {
             this.url = url;
-            Task.Run(() => Request(form));
+            _ = Request(form);
         }
 
         public string url { get; private set; }
