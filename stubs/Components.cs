@@ -35,11 +35,6 @@ namespace UnityEngine
             Vector3 d = p - transform.position;
             return new Vector3(d.x / Unit + Screen.width * 0.5f, d.y / Unit + Screen.height * 0.5f, d.z);
         }
-
-        public Ray ScreenPointToRay(Vector3 p)
-        {
-            return new Ray(ScreenToWorldPoint(p), new Vector3(0f, 0f, 1f));
-        }
     }
 
     public class Material : Object
@@ -49,15 +44,8 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        Material m_Material;
-
         public bool enabled = true;
-
-        public Material material
-        {
-            get { return m_Material ?? (m_Material = new Material()); }
-            set { m_Material = value; }
-        }
+        public Material material = new Material();
     }
 
     public sealed class MeshRenderer : Renderer
@@ -91,7 +79,7 @@ namespace UnityEngine
         }
     }
 
-    // Plays silently: isPlaying from Play until Stop or Pause, or until the clip's length has passed unless it loops.
+    // Plays silently: isPlaying from Play until Stop, or until the clip's length has passed unless it loops.
     public sealed class AudioSource : Behaviour
     {
         public AudioClip clip;
@@ -108,13 +96,8 @@ namespace UnityEngine
 
         public void Play() { m_Playing = true; m_StartTime = Time.time; }
         public void Stop() { m_Playing = false; }
-        public void Pause() { m_Playing = false; }
 
         public void PlayOneShot(AudioClip clip)
-        {
-        }
-
-        public void PlayOneShot(AudioClip clip, float volumeScale)
         {
         }
     }
@@ -122,14 +105,13 @@ namespace UnityEngine
     // Counts the emitted particles until Clear.
     public sealed class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
         public int particleCount { get; private set; }
 
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
+        public void Play() { }
+        public void Stop() { }
         public void Clear() { particleCount = 0; }
 
-        public void Emit(Vector3 position, Vector3 velocity, float size, float lifetime, Color32 color)
+        public void Emit(Vector3 position, Vector3 velocity, float size, float lifetime, Color color)
         {
             particleCount++;
         }

@@ -30,36 +30,25 @@ namespace UnityEngine
         }
 
         public static bool operator !=(Object a, Object b) { return !(a == b); }
-        public static implicit operator bool(Object o) { return o != null; }
         public override bool Equals(object other) { return this == other as Object; }
         public override int GetHashCode() { return base.GetHashCode(); }
-        public override string ToString() { return name + " (" + GetType().Name + ")"; }
 
-        public static void Destroy(Object obj)
+        internal static void Destroy(GameObject go)
         {
-            GameObject go = obj as GameObject;
-            if (go != null)
+            foreach (Transform child in go.transform.m_Children.ToArray())
             {
-                foreach (Transform child in go.transform.m_Children.ToArray())
-                {
-                    Destroy(child.gameObject);
-                }
-                foreach (Component c in go.m_Components.ToArray())
-                {
-                    c.DestroyComponent();
-                }
-                go.transform.Attach(null);
-                go.m_Destroyed = true;
-                EngineHost.s_Objects.Remove(go);
+                Destroy(child.gameObject);
             }
-            else if (obj is Component && !(obj is Transform) && obj != null)
+            foreach (Component c in go.m_Components.ToArray())
             {
-                ((Component)obj).DestroyComponent();
+                c.DestroyComponent();
             }
+            go.transform.Attach(null);
+            go.m_Destroyed = true;
+            EngineHost.s_Objects.Remove(go);
         }
     }
 
-    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : Attribute
     {
         public Type m_Type0;
@@ -82,12 +71,7 @@ namespace UnityEngine
             transform = AddComponent<Transform>();
         }
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public Transform transform { get; private set; }
-        public GameObject gameObject { get { return this; } }
         public Renderer renderer { get { return GetComponent<Renderer>(); } }
         public bool activeSelf { get { return m_ActiveSelf; } }
 
@@ -213,7 +197,7 @@ namespace UnityEngine
         Transform m_Parent;
 
         public Vector3 localPosition = Vector3.zero;
-        public Quaternion localRotation = Quaternion.identity;
+        Quaternion localRotation = Quaternion.identity;
         public Vector3 localScale = Vector3.one;
 
         Transform()
@@ -232,7 +216,7 @@ namespace UnityEngine
             set { localRotation = m_Parent == null ? value : Quaternion.Inverse(m_Parent.rotation) * value; }
         }
 
-        public Vector3 lossyScale
+        Vector3 lossyScale
         {
             get { return m_Parent == null ? localScale : Vector3.Scale(m_Parent.lossyScale, localScale); }
         }
@@ -241,23 +225,18 @@ namespace UnityEngine
         public Transform parent
         {
             get { return m_Parent; }
-            set { SetParent(value, true); }
-        }
-
-        public void SetParent(Transform parent, bool worldPositionStays)
-        {
-            Vector3 p = position;
-            Quaternion r = rotation;
-            Vector3 s = lossyScale;
-            Attach(parent);
-            if (worldPositionStays)
+            set
             {
+                Vector3 p = position;
+                Quaternion r = rotation;
+                Vector3 s = lossyScale;
+                Attach(value);
                 position = p;
                 rotation = r;
                 Vector3 ps = m_Parent == null ? Vector3.one : m_Parent.lossyScale;
                 localScale = new Vector3(s.x / ps.x, s.y / ps.y, s.z / ps.z);
+                gameObject.Refresh();
             }
-            gameObject.Refresh();
         }
 
         internal void Attach(Transform parent)
@@ -273,13 +252,13 @@ namespace UnityEngine
             }
         }
 
-        public Vector3 TransformPoint(Vector3 p)
+        Vector3 TransformPoint(Vector3 p)
         {
             Vector3 v = localPosition + localRotation * Vector3.Scale(localScale, p);
             return m_Parent == null ? v : m_Parent.TransformPoint(v);
         }
 
-        public Vector3 InverseTransformPoint(Vector3 p)
+        Vector3 InverseTransformPoint(Vector3 p)
         {
             Vector3 v = Quaternion.Inverse(localRotation) * ((m_Parent == null ? p : m_Parent.InverseTransformPoint(p)) - localPosition);
             return new Vector3(v.x / localScale.x, v.y / localScale.y, v.z / localScale.z);
@@ -410,7 +389,7 @@ namespace UnityEngine
             return c;
         }
 
-        public void StopAllCoroutines()
+        internal void StopAllCoroutines()
         {
             foreach (Coroutine c in EngineHost.s_Coroutines)
             {
@@ -422,11 +401,7 @@ namespace UnityEngine
         }
     }
 
-    public class YieldInstruction
-    {
-    }
-
-    public sealed class WaitForSeconds : YieldInstruction
+    public sealed class WaitForSeconds
     {
         internal float m_Seconds;
 
@@ -437,7 +412,7 @@ namespace UnityEngine
     }
 
     // Resumed by EngineHost.Frame after Update: yield null (next frame), WaitForSeconds (game time), WWW (done), Coroutine (finished).
-    public sealed class Coroutine : YieldInstruction
+    public sealed class Coroutine
     {
         internal MonoBehaviour m_Owner;
         internal bool m_Done;

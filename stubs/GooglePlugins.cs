@@ -146,23 +146,17 @@ public static class GoogleIABManager
 {
     public static event Action<List<GooglePurchase>> queryInventorySucceededEvent;
     public static event Action<GooglePurchase> purchaseSucceededEvent;
-    public static event Action<string> purchaseFailedEvent;
     public static event Action<GooglePurchase> consumePurchaseSucceededEvent;
-    public static event Action<string> consumePurchaseFailedEvent;
 
     internal static void QueryInventorySucceeded(List<GooglePurchase> purchases) { queryInventorySucceededEvent?.Invoke(purchases); }
     internal static void PurchaseSucceeded(GooglePurchase purchase) { purchaseSucceededEvent?.Invoke(purchase); }
-    internal static void PurchaseFailed(string error) { purchaseFailedEvent?.Invoke(error); }
     internal static void ConsumePurchaseSucceeded(GooglePurchase purchase) { consumePurchaseSucceededEvent?.Invoke(purchase); }
-    internal static void ConsumePurchaseFailed(string error) { consumePurchaseFailedEvent?.Invoke(error); }
 
     internal static void Reset()
     {
         queryInventorySucceededEvent = null;
         purchaseSucceededEvent = null;
-        purchaseFailedEvent = null;
         consumePurchaseSucceededEvent = null;
-        consumePurchaseFailedEvent = null;
     }
 }
 
@@ -191,7 +185,6 @@ public static class GoogleIAB
     public static void purchaseProduct(string sku)
     {
         Debug.Log("GoogleIAB: purchase of '" + sku + "' not paid");
-        GoogleIABManager.PurchaseFailed("Purchase of '" + sku + "' not paid");
     }
 
     public static void consumeProduct(string sku)
@@ -200,10 +193,6 @@ public static class GoogleIAB
         {
             Debug.Log("GoogleIAB: '" + sku + "' consumed");
             GoogleIABManager.ConsumePurchaseSucceeded(new GooglePurchase { productId = sku });
-        }
-        else
-        {
-            GoogleIABManager.ConsumePurchaseFailed("'" + sku + "' is not owned");
         }
     }
 

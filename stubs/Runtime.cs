@@ -11,12 +11,11 @@ namespace UnityEngine
     {
         public static float deltaTime { get; internal set; }
         public static float time { get; internal set; }
-        public static int frameCount { get; internal set; }
+        internal static int frameCount { get; set; }
     }
 
     public enum KeyCode
     {
-        None = 0,
         Escape = 27
     }
 
@@ -27,20 +26,14 @@ namespace UnityEngine
         internal static readonly HashSet<KeyCode> s_PendingKeys = new HashSet<KeyCode>();
         static readonly HashSet<KeyCode> s_Keys = new HashSet<KeyCode>();
         static bool s_Held;
-        static bool s_Down;
-        static bool s_Up;
 
         public static Vector3 mousePosition { get; internal set; }
 
         public static bool GetMouseButton(int button) { return button == 0 && s_Held; }
-        public static bool GetMouseButtonDown(int button) { return button == 0 && s_Down; }
-        public static bool GetMouseButtonUp(int button) { return button == 0 && s_Up; }
         public static bool GetKeyDown(KeyCode key) { return s_Keys.Contains(key); }
 
         internal static void BeginFrame()
         {
-            s_Down = s_WantDown && !s_Held;
-            s_Up = !s_WantDown && s_Held;
             s_Held = s_WantDown;
             s_Keys.UnionWith(s_PendingKeys);
             s_PendingKeys.Clear();
@@ -48,7 +41,6 @@ namespace UnityEngine
 
         internal static void EndFrame()
         {
-            s_Down = s_Up = false;
             s_Keys.Clear();
         }
 
@@ -78,12 +70,11 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) { Console.Out.WriteLine(message); }
-        public static void LogError(object message) { Console.Out.WriteLine("Error: " + message); }
     }
 
     public static class Gizmos
     {
-        public static Color color { get; set; }
+        public static Color color;
 
         public static void DrawLine(Vector3 from, Vector3 to)
         {
@@ -96,10 +87,8 @@ namespace UnityEngine
         public static readonly List<string> LabelsThisFrame = new List<string>();
         public static Matrix4x4 matrix = Matrix4x4.identity;
 
-        public static void Label(Rect position, string text, GUIStyle style) { Label(position, text); }
-
         // Keeps the labels that fall on the screen.
-        public static void Label(Rect position, string text)
+        public static void Label(Rect position, string text, GUIStyle style)
         {
             if (position.x + position.width > 0f && position.x < Screen.width && position.y + position.height > 0f && position.y < Screen.height)
             {
@@ -117,84 +106,39 @@ namespace UnityEngine
     {
         public GUIStyleState normal = new GUIStyleState();
         public int fontSize;
-
-        public GUIStyle()
-        {
-        }
-
-        public GUIStyle(GUIStyle other)
-        {
-            normal.textColor = other.normal.textColor;
-            fontSize = other.fontSize;
-        }
     }
 
-    public struct Keyframe
-    {
-        public float time;
-        public float value;
-        public float inTangent;
-        public float outTangent;
-
-        public Keyframe(float time, float value) : this(time, value, 0f, 0f)
-        {
-        }
-
-        public Keyframe(float time, float value, float inTangent, float outTangent)
-        {
-            this.time = time;
-            this.value = value;
-            this.inTangent = inTangent;
-            this.outTangent = outTangent;
-        }
-    }
-
-    // Hermite between keys, as Unity; clamped outside the keys.
+    // Hermite between Linear's two keys, as Unity; clamped outside the keys.
     public sealed class AnimationCurve
     {
-        public Keyframe[] keys;
-
-        public AnimationCurve(params Keyframe[] keys)
-        {
-            this.keys = keys ?? new Keyframe[0];
-        }
+        float m_Time0;
+        float m_Value0;
+        float m_Time1;
+        float m_Value1;
+        float m_Slope;
 
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
         {
             float slope = (valueEnd - valueStart) / (timeEnd - timeStart);
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, slope), new Keyframe(timeEnd, valueEnd, slope, 0f));
-        }
-
-        public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            return new AnimationCurve(new Keyframe(timeStart, valueStart), new Keyframe(timeEnd, valueEnd));
+            return new AnimationCurve { m_Time0 = timeStart, m_Value0 = valueStart, m_Time1 = timeEnd, m_Value1 = valueEnd, m_Slope = slope };
         }
 
         public float Evaluate(float t)
         {
-            if (keys.Length == 0)
+            if (t <= m_Time0)
             {
-                return 0f;
+                return m_Value0;
             }
-            if (t <= keys[0].time)
+            if (t <= m_Time1)
             {
-                return keys[0].value;
+                float dt = m_Time1 - m_Time0;
+                float s = (t - m_Time0) / dt;
+                float s2 = s * s;
+                float s3 = s2 * s;
+                return (2f * s3 - 3f * s2 + 1f) * m_Value0 + (s3 - 2f * s2 + s) * dt * m_Slope
+                    + (3f * s2 - 2f * s3) * m_Value1 + (s3 - s2) * dt * m_Slope;
             }
-            for (int i = 1; i < keys.Length; i++)
-            {
-                Keyframe a = keys[i - 1];
-                Keyframe b = keys[i];
-                if (t <= b.time)
-                {
-                    float dt = b.time - a.time;
-                    float s = (t - a.time) / dt;
-                    float s2 = s * s;
-                    float s3 = s2 * s;
-                    return (2f * s3 - 3f * s2 + 1f) * a.value + (s3 - 2f * s2 + s) * dt * a.outTangent
-                        + (3f * s2 - 2f * s3) * b.value + (s3 - s2) * dt * b.inTangent;
-                }
-            }
-            return keys[keys.Length - 1].value;
+            return m_Value1;
         }
     }
 
@@ -242,19 +186,12 @@ namespace UnityEngine
             return v == null ? defaultValue : int.Parse(v, CultureInfo.InvariantCulture);
         }
 
-        public static float GetFloat(string key, float defaultValue = 0f)
-        {
-            string v = Get(key, "f:");
-            return v == null ? defaultValue : float.Parse(v, CultureInfo.InvariantCulture);
-        }
-
         public static string GetString(string key, string defaultValue = "")
         {
             return Get(key, "s:") ?? defaultValue;
         }
 
         public static void SetInt(string key, int value) { Set(key, "i:" + value.ToString(CultureInfo.InvariantCulture)); }
-        public static void SetFloat(string key, float value) { Set(key, "f:" + value.ToString("R", CultureInfo.InvariantCulture)); }
         public static void SetString(string key, string value) { Set(key, "s:" + value); }
         public static bool HasKey(string key) { return Values.ContainsKey(key); }
 
@@ -266,13 +203,7 @@ namespace UnityEngine
             }
         }
 
-        public static void DeleteAll()
-        {
-            Values.Clear();
-            Save();
-        }
-
-        public static void Save()
+        static void Save()
         {
             File.WriteAllText(FilePath, JsonSerializer.Serialize(Values, new JsonSerializerOptions { WriteIndented = true }));
         }

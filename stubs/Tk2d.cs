@@ -2,7 +2,6 @@
 using UnityEngine;
 
 [RequireComponent(typeof(MeshRenderer))]
-[RequireComponent(typeof(MeshFilter))]
 public class tk2dSprite : MonoBehaviour
 {
     public Color color { get; set; } = Color.white;

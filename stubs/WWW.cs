@@ -9,10 +9,6 @@ namespace UnityEngine
 {
     public sealed class WWWForm
     {
-        internal readonly Dictionary<string, string> m_Fields = new Dictionary<string, string>();
-
-        public void AddField(string fieldName, string value) { m_Fields[fieldName] = value; }
-        public void AddField(string fieldName, int i) { m_Fields[fieldName] = i.ToString(); }
     }
 
     public sealed class WWW
@@ -79,7 +75,7 @@ namespace UnityEngine
                 {
                     HttpResponseMessage response = form == null
                         ? await s_Client.GetAsync(targetUri)
-                        : await s_Client.PostAsync(targetUri, new FormUrlEncodedContent(form.m_Fields));
+                        : await s_Client.PostAsync(targetUri, new FormUrlEncodedContent(new Dictionary<string, string>()));
                     text = await response.Content.ReadAsStringAsync();
                     if (!response.IsSuccessStatusCode)
                     {
