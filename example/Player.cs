@@ -115,9 +115,7 @@ public class Player
         }
         else if (verb == "quit" && count == 0)
         {
-            EngineHost.ApplicationQuit();
-            HasQuit = true;
-            Console.WriteLine("the application has quit");
+            Quit();
         }
         else
         {
@@ -251,11 +249,16 @@ public class Player
             EngineHost.Frame(FrameTime);
             if (EngineHost.QuitRequested)
             {
-                EngineHost.ApplicationQuit();
-                HasQuit = true;
-                Console.WriteLine("the application has quit");
+                Quit();
             }
         }
+    }
+
+    private void Quit()
+    {
+        EngineHost.ApplicationQuit();
+        HasQuit = true;
+        Console.WriteLine("the application has quit");
     }
 
     private class Tee : TextWriter

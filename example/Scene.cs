@@ -15,8 +15,6 @@ public static class Scene
 
         GameObject cameraObject = Obj("Camera", null, 0f, 0f);
         Camera camera = cameraObject.AddComponent<Camera>();
-        camera.orthographic = true;
-        camera.orthographicSize = 512f;
         cameraObject.AddComponent<CGameCamera>().m_Camera = camera;
 
         CGameLogic logic = Obj("GameLogic", null, 0f, 0f).AddComponent<CGameLogic>();
@@ -263,7 +261,6 @@ public static class Scene
         GameObject map = Obj("CareerBoard", career, -100f, 0f);
         CInputHandleElement touchArea = Touchable(Obj("TouchArea", career, 0f, 0f), 768f, 700f, true);
         career.m_CareerBoard = MoveArea(map, touchArea, map);
-        career.m_CareerBoard.enabled = true;
         career.m_CareerBoard.m_MaxOverflow = new Vector2(100f, 0f);
 
         // the start and five levels of 20 %, joined by paths of chosen difficulties
@@ -580,8 +577,7 @@ public static class Scene
     private static CAudioVolumeSetting Volume(string name, Object parent, float y)
     {
         GameObject track = Sprite(name + "Track", parent, 0f, y).gameObject;
-        GameObject knob = Obj(name, track, 200f, 0f);
-        knob.AddComponent<tk2dSprite>();
+        GameObject knob = Sprite(name, track, 200f, 0f).gameObject;
         Touchable(knob, 70f, 70f, true);
         CAudioVolumeSetting volume = knob.AddComponent<CAudioVolumeSetting>();
         volume.m_MinVolumePosition = new Vector3(-200f, 0f, 0f);

@@ -141,7 +141,7 @@ public static class Show
         return string.Join(" ", colors);
     }
 
-    private static int Lit(GameObject[] bulbs)
+    public static int Lit(GameObject[] bulbs)
     {
         int count = 0;
         foreach (GameObject bulb in bulbs)

@@ -76,6 +76,11 @@ public class CGameBoard : CGameScreen
 
     public void StartNewGame(EGameDifficulty gameDifficulty, EGameType gameType)
     {
+        if (m_GameState == EGameState.Play || m_GameState == EGameState.Pause)
+        {
+            m_WinGamesInARow = 0;
+        }
+
         PrepareGame(gameDifficulty, gameType);
 
         m_PinchHidden.Generate(m_ColorCounts[(int)gameDifficulty], m_AllowDoubles[(int)gameDifficulty]);
@@ -123,6 +128,11 @@ public class CGameBoard : CGameScreen
     public EGameDifficulty GetDifficulty()
     {
         return m_Difficulty;
+    }
+
+    public int GetWinGames()
+    {
+        return m_WinGames;
     }
 
     public bool WasPinchTouched()
@@ -406,6 +416,7 @@ public class CGameBoard : CGameScreen
 
     protected override void OnActivatingInternal()
     {
+        m_ShowGameBoardAnimator.StopAnimations();
         m_ShowGameBoardAnimator.SetToFinishState();
     }
 

@@ -89,10 +89,7 @@ public class CGameScreen : MonoBehaviour
 
     public void HandleInputShortSelect(Vector3 position)
     {
-        if (HandleElements(element => element.HandleInputShortSelect(position)))
-        {
-            OnInputShortSelect(position);
-        }
+        HandleElements(element => element.HandleInputShortSelect(position));
     }
 
     public void HandleInputLongSelect(Vector3 position)
@@ -132,7 +129,6 @@ public class CGameScreen : MonoBehaviour
     protected virtual void OnDeactivatingInternal() { }
     protected virtual void OnDeactivatedInternal() { }
     protected virtual void OnInputMoving(int index, Vector3 position) { }
-    protected virtual void OnInputShortSelect(Vector3 position) { }
     protected virtual void OnInputReleased(Vector3 position) { }
 
     protected virtual bool CanHandleInput()

@@ -7,7 +7,7 @@ public class CInAppPurchasing : MonoBehaviour
     private const string PUBLIC_KEY = "YOUR_GOOGLE_PLAY_PUBLIC_KEY";
 
     // SKUs by EProductType
-    private static readonly string[] SKUS = new string[] { "get_rid_of_ads" };
+    private static readonly string[] m_Skus = new string[] { "get_rid_of_ads" };
 
     private HashSet<string> m_PurchasedSkus = new HashSet<string>();
 
@@ -20,7 +20,7 @@ public class CInAppPurchasing : MonoBehaviour
         GoogleIABManager.consumePurchaseSucceededEvent += HandleConsumePurchaseSucceeded;
 
         GoogleIAB.init(PUBLIC_KEY);
-        GoogleIAB.queryInventory(SKUS);
+        GoogleIAB.queryInventory(m_Skus);
     }
 
     private void OnDestroy()
@@ -33,17 +33,17 @@ public class CInAppPurchasing : MonoBehaviour
 
     public bool IsProductPurchased(EProductType product)
     {
-        return m_PurchasedSkus.Contains(SKUS[(int)product]);
+        return m_PurchasedSkus.Contains(m_Skus[(int)product]);
     }
 
     public void PurchaseProduct(EProductType product)
     {
-        GoogleIAB.purchaseProduct(SKUS[(int)product]);
+        GoogleIAB.purchaseProduct(m_Skus[(int)product]);
     }
 
     public void ConsumeProduct(EProductType product)
     {
-        GoogleIAB.consumeProduct(SKUS[(int)product]);
+        GoogleIAB.consumeProduct(m_Skus[(int)product]);
     }
 
     private void HandleQueryInventorySucceeded(List<GooglePurchase> purchases)

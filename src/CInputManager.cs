@@ -38,9 +38,19 @@ public class CInputManager : MonoBehaviour
             // a press goes with all its moves and its release to the message box or to the game
             m_ToMessageBox = messageBox.IsShown();
 
-            if (m_ToMessageBox) messageBox.HandleInputShortSelect(position);
-            else m_GameLogic.OnInputShortSelect(position);
-            if (m_TouchParticle != null) m_TouchParticle.OnInputShortSelect(position);
+            if (m_ToMessageBox)
+            {
+                messageBox.HandleInputShortSelect(position);
+            }
+            else
+            {
+                m_GameLogic.OnInputShortSelect(position);
+            }
+            if (m_TouchParticle != null)
+            {
+                m_TouchParticle.OnInputShortSelect(position);
+                m_TouchParticle.UpdateInputPosition(position);
+            }
         }
         else if (isPressed)
         {
@@ -50,14 +60,26 @@ public class CInputManager : MonoBehaviour
                 m_LastPosition = position;
                 m_IsStill = m_IsStill && (position - m_PressPosition).sqrMagnitude < STILL_DISTANCE * STILL_DISTANCE;
 
-                if (m_ToMessageBox) messageBox.HandleInputMoving(position);
-                else m_GameLogic.OnInputMoving(0, position);
-                if (m_TouchParticle != null) m_TouchParticle.UpdateInputPosition(position);
+                if (m_ToMessageBox)
+                {
+                    messageBox.HandleInputMoving(position);
+                }
+                else
+                {
+                    m_GameLogic.OnInputMoving(0, position);
+                }
+                if (m_TouchParticle != null)
+                {
+                    m_TouchParticle.UpdateInputPosition(position);
+                }
             }
             if (m_IsStill && m_PressTime >= LONG_SELECT_TIME)
             {
                 m_IsStill = false;
-                if (!m_ToMessageBox) m_GameLogic.OnInputLongSelect(position);
+                if (!m_ToMessageBox)
+                {
+                    m_GameLogic.OnInputLongSelect(position);
+                }
             }
         }
         else
@@ -77,7 +99,10 @@ public class CInputManager : MonoBehaviour
                     m_GameLogic.OnInputSwipe(position, direction.normalized);
                 }
             }
-            if (m_TouchParticle != null) m_TouchParticle.OnInputReleased(position);
+            if (m_TouchParticle != null)
+            {
+                m_TouchParticle.OnInputReleased(position);
+            }
         }
     }
 }

@@ -40,8 +40,15 @@ public class CNumberAnimation : MonoBehaviour
 
     public void SetNumber(int number, bool isSet)
     {
-        if (m_IsActive)
+        if (!isSet && !m_IsActive && number == m_Number)
+        {
+            isSet = true;
+        }
+
+        if (m_IsActive && !isSet)
+        {
             ShowDigits(m_Number, true);
+        }
 
         ShowDigits(number, isSet);
         if (isSet)

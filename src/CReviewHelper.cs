@@ -2,7 +2,6 @@ using UnityEngine;
 
 public class CReviewHelper : MonoBehaviour
 {
-    private const string VICTORIES_KEY = "ReviewVictories";
     private const string ANSWERED_KEY = "ReviewAnswered";
     private const string TITLE = "Enjoying the game?";
     private const string TEXT = "Would you rate it in the store? It takes a moment and helps a lot.";
@@ -16,11 +15,8 @@ public class CReviewHelper : MonoBehaviour
         if (PlayerPrefs.GetInt(ANSWERED_KEY, 0) != 0)
             return false;
 
-        int victories = PlayerPrefs.GetInt(VICTORIES_KEY, 0) + 1;
-        PlayerPrefs.SetInt(VICTORIES_KEY, victories);
-
         CMessageBox messageBox = m_GameLogic.m_MessageBox;
-        if (victories < m_VictoriesToAsk || messageBox.IsShown())
+        if (m_GameLogic.GetGameBoard().GetWinGames() < m_VictoriesToAsk || messageBox.IsShown())
             return false;
 
         messageBox.OnOkClick += OpenStore;

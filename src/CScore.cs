@@ -15,12 +15,11 @@ public class CScore : MonoBehaviour
     public Vector2 m_RowSize = new Vector2(500f, 50f);
 
     private List<CGameScore> m_Scores = new List<CGameScore>();
-    private float? m_TopY;
+    private float m_TopY;
 
     private void Awake()
     {
-        if (m_TopY == null)
-            m_TopY = transform.position.y;
+        m_TopY = transform.position.y;
     }
 
     private void Start()
@@ -34,7 +33,7 @@ public class CScore : MonoBehaviour
         for (int i = 0; i < m_Scores.Count; i++)
         {
             Vector3 rowPosition = position + new Vector3(0f, -i * m_RowHeight, 0f);
-            if (rowPosition.y > m_TopY.Value + 0.5f * m_RowHeight || rowPosition.y < m_TopY.Value - (m_VisibleRows - 0.5f) * m_RowHeight)
+            if (rowPosition.y > m_TopY + 0.5f * m_RowHeight || rowPosition.y < m_TopY - (m_VisibleRows - 0.5f) * m_RowHeight)
                 continue;
 
             string date = m_Scores[i].m_DateTime.ToString(DATE_FORMAT, CultureInfo.InvariantCulture);
@@ -44,20 +43,16 @@ public class CScore : MonoBehaviour
 
     public void SetScores(List<CGameScore> scores)
     {
-        m_Scores = new List<CGameScore>(scores);
-        m_Scores.Sort();
-
-        Awake();
-        SetPositionY(m_TopY.Value);
+        m_Scores = scores;
+        SetPositionY(m_TopY);
     }
 
     public void SetPositionY(float positionY)
     {
-        Awake();
-        float maxY = m_TopY.Value + (m_Scores.Count > m_VisibleRows ? m_Scores.Count - m_VisibleRows : 0) * m_RowHeight;
+        float maxY = m_TopY + (m_Scores.Count > m_VisibleRows ? m_Scores.Count - m_VisibleRows : 0) * m_RowHeight;
 
         Vector3 position = transform.position;
-        position.y = Mathf.Clamp(positionY, m_TopY.Value, maxY);
+        position.y = Mathf.Clamp(positionY, m_TopY, maxY);
         transform.position = position;
     }
 }

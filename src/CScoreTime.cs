@@ -8,7 +8,6 @@ public class CScoreTime : MonoBehaviour
     public CNumberAnimation m_ScoreNumber;
 
     private int m_Time;
-    private int m_ShownTime;
     private int m_Score;
     private Vector3? m_OriginalPosition;
 
@@ -25,15 +24,12 @@ public class CScoreTime : MonoBehaviour
 
     public void SetTime(int seconds)
     {
-        bool isSet = seconds != m_Time + 1;
-        m_Time = seconds;
-        ShowTime(isSet);
+        ShowTime(seconds, seconds != m_Time + 1);
     }
 
     public void SetTimeToZero()
     {
-        m_Time = 0;
-        ShowTime(false);
+        ShowTime(0, false);
     }
 
     public int GetScore()
@@ -53,8 +49,10 @@ public class CScoreTime : MonoBehaviour
         transform.localPosition = m_OriginalPosition.Value;
     }
 
-    private void ShowTime(bool isSet)
+    private void ShowTime(int seconds, bool isSet)
     {
+        int shownTime = m_Time / 60 * 100 + m_Time % 60;
+        m_Time = seconds;
         int time = m_Time / 60 * 100 + m_Time % 60;
         int order = 1;
         for (int i = m_TimeDigits.Length - 1; i >= 0; i--, order *= 10)
@@ -62,14 +60,13 @@ public class CScoreTime : MonoBehaviour
             int digit = time / order % 10;
             if (isSet)
                 m_TimeDigits[i].SetDigit(digit);
-            else if (digit != m_ShownTime / order % 10)
+            else if (digit != shownTime / order % 10)
             {
-                if (time > m_ShownTime)
+                if (time > shownTime)
                     m_TimeDigits[i].Up(digit);
                 else
                     m_TimeDigits[i].Down(digit);
             }
         }
-        m_ShownTime = time;
     }
 }

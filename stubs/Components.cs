@@ -4,7 +4,6 @@ namespace UnityEngine
     // Orthographic on the game's 768 x 1024 frame; the camera's position is the screen centre (rotation ignored).
     public sealed class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 512f;
 
         public static Camera main

@@ -13,7 +13,7 @@ namespace UnityEngine
 
         public static bool QuitRequested { get; internal set; }
 
-        // Exceptions thrown by scripts and coroutines: printed (Unity logs them and goes on) and kept here.
+        // Exceptions thrown by scripts and coroutines: printed (Unity logs them and goes on) and kept here; Reset keeps them.
         public static readonly List<Exception> Errors = new List<Exception>();
 
         public static IList<GameObject> Objects { get { return s_Objects.AsReadOnly(); } }
@@ -63,7 +63,6 @@ namespace UnityEngine
             {
                 if (b.m_Live && b.m_Started)
                 {
-                    GUI.matrix = Matrix4x4.identity;
                     b.Send("OnGUI");
                 }
             }
@@ -116,11 +115,9 @@ namespace UnityEngine
             Time.frameCount = 0;
             Input.Reset();
             GUI.LabelsThisFrame.Clear();
-            GUI.matrix = Matrix4x4.identity;
             QuitRequested = false;
             PlayerPrefs.s_Values = null;
             PluginState.Reset();
-            Errors.Clear();
         }
 
         internal static void ReportError(Exception e)

@@ -4,12 +4,12 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
+[assembly: System.Runtime.CompilerServices.InternalsVisibleTo("Tests")]
+
 public class GPGAchievementMetadata
 {
     public string achievementId;
-    public int state = 1;               // 0 unlocked, 1 revealed
     public int completedSteps;
-    public int numberOfSteps;           // 0 for a standard achievement
 }
 
 public static class GPGManager
@@ -35,8 +35,6 @@ public static class GPGManager
     internal static void Reset()
     {
         authenticationSucceededEvent = null;
-        authenticationFailedEvent = null;
-        userSignedOutEvent = null;
         unlockAchievementSucceededEvent = null;
         unlockAchievementFailedEvent = null;
         incrementAchievementSucceededEvent = null;
@@ -46,10 +44,9 @@ public static class GPGManager
     }
 }
 
-// Holds the game's achievements (CGameCenter's ids); the incremental ones with CGameCenter's step totals.
+// Holds the game's achievements (CGameCenter's ids) with their completed steps.
 public static class PlayGameServices
 {
-    static readonly Dictionary<int, int> s_Steps = new Dictionary<int, int> { { 5, 5 }, { 6, 10 }, { 7, 25 }, { 21, 20 }, { 22, 40 }, { 23, 60 }, { 24, 80 }, { 25, 100 } };
     static bool s_SignedIn;
     static List<GPGAchievementMetadata> s_Achievements;
 
@@ -72,9 +69,7 @@ public static class PlayGameServices
             s_Achievements = new List<GPGAchievementMetadata>();
             for (int i = 1; i <= 25; i++)
             {
-                int steps;
-                s_Steps.TryGetValue(i, out steps);
-                s_Achievements.Add(new GPGAchievementMetadata { achievementId = "YOUR_ACHIEVEMENT_ID_" + i.ToString("00"), numberOfSteps = steps });
+                s_Achievements.Add(new GPGAchievementMetadata { achievementId = "YOUR_ACHIEVEMENT_ID_" + i.ToString("00") });
             }
         }
         return new List<GPGAchievementMetadata>(s_Achievements);
@@ -93,29 +88,21 @@ public static class PlayGameServices
             GPGManager.UnlockAchievementFailed(achievementId, s_SignedIn ? "unknown achievement" : "not signed in");
             return;
         }
-        bool newlyUnlocked = a.state != 0;
-        a.state = 0;
-        a.completedSteps = a.numberOfSteps;
         Debug.Log("PlayGameServices: achievement '" + achievementId + "' unlocked");
-        GPGManager.UnlockAchievementSucceeded(achievementId, newlyUnlocked);
+        GPGManager.UnlockAchievementSucceeded(achievementId, true);
     }
 
     public static void incrementAchievement(string achievementId, int numSteps)
     {
         GPGAchievementMetadata a = Find(achievementId);
-        if (a == null || a.numberOfSteps == 0)
+        if (a == null)
         {
-            GPGManager.IncrementAchievementFailed(achievementId, s_SignedIn ? "not an incremental achievement" : "not signed in");
+            GPGManager.IncrementAchievementFailed(achievementId, s_SignedIn ? "unknown achievement" : "not signed in");
             return;
         }
-        a.completedSteps = Math.Min(a.completedSteps + numSteps, a.numberOfSteps);
-        bool newlyUnlocked = a.state != 0 && a.completedSteps == a.numberOfSteps;
-        if (newlyUnlocked)
-        {
-            a.state = 0;
-        }
-        Debug.Log("PlayGameServices: achievement '" + achievementId + "' at " + a.completedSteps + "/" + a.numberOfSteps);
-        GPGManager.IncrementAchievementSucceeded(achievementId, newlyUnlocked);
+        a.completedSteps += numSteps;
+        Debug.Log("PlayGameServices: achievement '" + achievementId + "' at " + a.completedSteps + " steps");
+        GPGManager.IncrementAchievementSucceeded(achievementId, false);
     }
 
     public static void submitScore(string leaderboardId, long score)
@@ -197,7 +184,7 @@ public static class GoogleIAB
     }
 
     // Test only: makes the product owned as if paid.
-    public static void GrantForTest(string sku)
+    internal static void GrantForTest(string sku)
     {
         s_Owned.Add(sku);
         GoogleIABManager.PurchaseSucceeded(new GooglePurchase { productId = sku });

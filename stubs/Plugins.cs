@@ -33,16 +33,6 @@ public static class Chartboost
     {
         Debug.Log("Chartboost: interstitial shown");
     }
-
-    internal static void Reset()
-    {
-        didCacheInterstitialEvent = null;
-        didCacheMoreAppsEvent = null;
-        didFailToCacheInterstitialEvent = null;
-        didFailToCacheMoreAppsEvent = null;
-        didFinishInterstitialEvent = null;
-        didFinishMoreAppsEvent = null;
-    }
 }
 
 public static class VungleAndroid
@@ -89,7 +79,6 @@ internal static class PluginState
 {
     internal static void Reset()
     {
-        Chartboost.Reset();
         VungleAndroid.s_Initialized = false;
         PlayGameServices.Reset();
         GoogleIAB.Reset();

@@ -108,37 +108,22 @@ namespace UnityEngine
         public int fontSize;
     }
 
-    // Hermite between Linear's two keys, as Unity; clamped outside the keys.
+    // Only Linear's: the straight line between its two keys, clamped outside them.
     public sealed class AnimationCurve
     {
         float m_Time0;
         float m_Value0;
         float m_Time1;
         float m_Value1;
-        float m_Slope;
 
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
         {
-            float slope = (valueEnd - valueStart) / (timeEnd - timeStart);
-            return new AnimationCurve { m_Time0 = timeStart, m_Value0 = valueStart, m_Time1 = timeEnd, m_Value1 = valueEnd, m_Slope = slope };
+            return new AnimationCurve { m_Time0 = timeStart, m_Value0 = valueStart, m_Time1 = timeEnd, m_Value1 = valueEnd };
         }
 
         public float Evaluate(float t)
         {
-            if (t <= m_Time0)
-            {
-                return m_Value0;
-            }
-            if (t <= m_Time1)
-            {
-                float dt = m_Time1 - m_Time0;
-                float s = (t - m_Time0) / dt;
-                float s2 = s * s;
-                float s3 = s2 * s;
-                return (2f * s3 - 3f * s2 + 1f) * m_Value0 + (s3 - 2f * s2 + s) * dt * m_Slope
-                    + (3f * s2 - 2f * s3) * m_Value1 + (s3 - s2) * dt * m_Slope;
-            }
-            return m_Value1;
+            return Mathf.Lerp(m_Value0, m_Value1, (t - m_Time0) / (m_Time1 - m_Time0));
         }
     }
 

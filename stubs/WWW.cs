@@ -47,6 +47,7 @@ namespace UnityEngine
         public WWW(string url, WWWForm form)
         {
             this.url = url;
+            Debug.Log("WWW: " + (form == null ? "GET " : "POST ") + url);
             _ = Request(form);
         }
 

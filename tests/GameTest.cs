@@ -20,6 +20,7 @@ public abstract class GameTest : IDisposable
     protected GameTest()
     {
         EngineHost.Reset();
+        EngineHost.Errors.Clear();
         m_Dir = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
         Directory.CreateDirectory(m_Dir);
         PlayerPrefs.FilePath = Path.Combine(m_Dir, "prefs.json");
@@ -32,7 +33,6 @@ public abstract class GameTest : IDisposable
 
     public void Dispose()
     {
-        List<Exception> errors = new List<Exception>(EngineHost.Errors);
         EngineHost.Reset();
         try
         {
@@ -41,7 +41,7 @@ public abstract class GameTest : IDisposable
         catch (IOException)
         {
         }
-        Assert.Empty(errors);
+        Assert.Empty(EngineHost.Errors);
     }
 
     protected CGameLogic Logic { get { return P.GameLogic; } }
@@ -72,7 +72,6 @@ public abstract class GameTest : IDisposable
 
     private string Relaunch()
     {
-        EngineHost.Reset();
         P = new Player();
         return P.StartOutput + Run("wait 1");
     }
@@ -102,8 +101,8 @@ public abstract class GameTest : IDisposable
 
     protected string Screen()
     {
-        string show = Run("show");
-        return show.Substring(8, show.IndexOf(' ', 8) - 8);
+        CGameScreen screen = Show.ScreenUp(Logic);
+        return screen == null ? "none" : screen.name;
     }
 
     // The named objects that the show command lists as shown (on the screen up, the tutorial and the message box).
@@ -208,16 +207,6 @@ public abstract class GameTest : IDisposable
             output += Place(i, colors[i]);
         }
         return output + Tap(Board.m_EvaluateButton) + Run("wait 2");
-    }
-
-    protected int Lit(GameObject[] bulbs)
-    {
-        int count = 0;
-        foreach (GameObject bulb in bulbs)
-        {
-            count += bulb.activeSelf ? 1 : 0;
-        }
-        return count;
     }
 
     protected void Lose()

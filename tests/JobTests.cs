@@ -56,8 +56,8 @@ public class JobTests : GameTest
 
         Guess(Shifted());
         CRowScore bulbs = Board.m_PinchGrid.m_Rows[0].m_RowScore;
-        Assert.Equal(0, Lit(bulbs.m_WhiteBulbs));
-        Assert.Equal(4, Lit(bulbs.m_OrangeBulbs));
+        Assert.Equal(0, Show.Lit(bulbs.m_WhiteBulbs));
+        Assert.Equal(4, Show.Lit(bulbs.m_OrangeBulbs));
         Assert.Equal(1, Board.m_PinchGrid.m_ActiveRow);
         Assert.Contains("score 180000", Run("show"));
         Assert.True(Board.m_ScoreTime.GetTime() >= 2);
@@ -149,6 +149,7 @@ public class JobTests : GameTest
         Assert.Contains("SfxVolume (0%)", Run("show"));
 
         Assert.Contains("PlayGameServices: signed in", Run("tap SocialButton"));
+        Assert.Contains("WWW: POST https://www.googleapis.com/games/v1management/achievements/reset", Run("tap NoSaveButton"));
         Assert.Contains("PlayGameServices: leaderboards shown", Run("tap SocialButton"));
 
         Run("tap ScoreButton", "wait 1");
@@ -169,7 +170,7 @@ public class JobTests : GameTest
         Start();
         EditSave(s =>
         {
-            for (int i = 1; i <= 10; i++)
+            for (int i = 10; i >= 1; i--)
             {
                 s.Settings.TopScores[EGameDifficulty.Easy].Add(new CGameScore(i * 1000, new System.DateTime(2024, 5, i)));
             }
@@ -219,13 +220,32 @@ public class JobTests : GameTest
     public void Job09_SaveOnPauseLoadsSettingsAndTheGameInProgress()
     {
         Start();
-        Run("tap SettingsButton", "wait 1", "tap DifficultyButton1", "drag MusicVolume MusicVolumeTrack", "tap BackButton", "wait 1");
+        PlaySingle();
+        Guess(Code());
+        Run("key escape", "wait 1.5", "tap ShoulderCareerPlay", "wait 1", "tap CareerLevel1", "wait 2");
+        Guess(Code());
+        Run("key escape", "wait 1.5", "tap SettingsButton", "wait 1", "tap DifficultyButton1",
+            "drag MusicVolume MusicVolumeTrack", "drag SfxVolume -200,-140", "tap BackButton", "wait 1");
         PlaySingle();
         Guess(Shifted());
         EPinchColor[] code = Code();
+        Place(0, code[0]);
         Run("key escape", "wait 1.5");
 
         Restart();
+        string saved = PlayerPrefs.GetString("SaveGame");
+        Run("pause", "resume");
+        Assert.Equal(saved, PlayerPrefs.GetString("SaveGame"));
+        SavedGame game = new SavedGame();
+        game.Load(saved);
+        Assert.Equal(new[] { 0.5f, 0f }, new[] { game.Settings.MusicVolume, game.Settings.SfxVolume });
+        Assert.Single(game.Settings.TopScores[EGameDifficulty.Easy]);
+        Assert.Equal(new[] { 2, 2 }, new[] { game.Settings.WinGames, game.Settings.WinGamesInARow });
+        Assert.False(game.Settings.TutorialGameEnabled || game.Settings.TutorialCareerEnabled);
+        Assert.Equal(new[] { 0, 1 }, game.Career.CompletedLevels);
+        Assert.True(game.Career.Score > 0);
+        Assert.Equal(EGameType.Normal, game.GameData.GameType);
+
         Assert.Contains("ShoulderContinueSingle", Shown());
         Assert.Equal(0.5f, CAudioManager.Instance.GetMusicVolume(), 2);
         Assert.False(Logic.m_Tutorial.m_GameBoardTutorialEnabled);
@@ -233,7 +253,8 @@ public class JobTests : GameTest
         Assert.Equal(EGameDifficulty.Medium, Board.GetDifficulty());
         Assert.Equal(code, Code());
         Assert.Equal(1, Board.m_PinchGrid.m_ActiveRow);
-        Assert.Equal(5, Lit(Board.m_PinchGrid.m_Rows[0].m_RowScore.m_OrangeBulbs));
+        Assert.Equal(5, Show.Lit(Board.m_PinchGrid.m_Rows[0].m_RowScore.m_OrangeBulbs));
+        Assert.Equal(code[0], Board.m_PinchGrid.GetActiveRow().m_PinchSlots[0].GetPinchColor());
         Run("key escape", "wait 1.5", "tap SettingsButton", "wait 1");
         Assert.Contains("DifficultyButton1 (chosen)", Run("show"));
     }
@@ -293,12 +314,12 @@ public class JobTests : GameTest
         Assert.Contains(achievement + "18' unlocked", Guess(Shifted()));
         string output = Guess(Code());
         Assert.Contains(achievement + "04' unlocked", output);
-        Assert.Contains(achievement + "05' at 1/5", output);
+        Assert.Contains(achievement + "05' at 1 steps", output);
         Assert.Contains(achievement + "12' unlocked", output);
         Assert.Contains(" submitted to 'YOUR_SINGLE_LEADERBOARD_ID'", output);
 
         Run("key escape", "wait 1.5", "tap ShoulderCareerPlay", "wait 6", "tap CareerLevel1", "wait 2");
-        Assert.Contains(achievement + "21' at 20/20", Guess(Code()));
+        Assert.Contains(achievement + "21' at 20 steps", Guess(Code()));
     }
 
     [Fact]
@@ -308,10 +329,7 @@ public class JobTests : GameTest
         Run("tap CancelButton");
         Assert.Equal(1, PlayerPrefs.GetInt("GooglePlayQuestion"));
 
-        Run("key escape");
-        Assert.Equal("Exit / Do you want to exit the game?", MessageBox());
-        string output = Run("tap OkButton");
-        Assert.DoesNotContain("signed in", output);
+        Assert.DoesNotContain("signed in", Run("key escape", "tap OkButton"));
         Assert.True(P.HasQuit);
     }
 

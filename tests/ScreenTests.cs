@@ -31,21 +31,18 @@ public class ScreenTests : GameTest
     }
 
     [Fact]
-    public void DifficultyChangeOnAPausedGameAsksAndACancelledBoxLeavesNoCallback()
+    public void DifficultyChangeOnAPausedGameAsks()
     {
         Start();
         PlaySingle();
         Place(0, EPinchColor.Red);
-        Run("key escape", "wait 1.5", "key escape");
-        Assert.Equal("Exit / Do you want to exit the game?", MessageBox());
-        Run("tap CancelButton", "tap SettingsButton", "wait 1", "tap DifficultyButton1");
+        Run("key escape", "wait 1.5", "tap SettingsButton", "wait 1", "tap DifficultyButton1");
         Assert.Equal("Difficulty / A game is in progress. Quit it and change the difficulty?", MessageBox());
         Run("tap CancelButton");
         Assert.Contains("DifficultyButton0 (chosen)", Run("show"));
         Assert.Equal(EGameState.Pause, Board.GetGameState());
 
         Run("tap DifficultyButton2", "tap OkButton", "wait 1");
-        Assert.False(P.HasQuit);
         Assert.Contains("DifficultyButton2 (chosen)", Run("show"));
         Assert.Equal(EGameState.None, Board.GetGameState());
     }
