@@ -173,8 +173,9 @@ public class CGameScreenCareer : CGameScreen
         EGameType finishedGameType = m_GameLogic.GetGameBoard().GetGameType();
         if (finishedGameType == EGameType.Career)
         {
-            m_CurrentPlayingLevel.SetIsActive(isSuccess);
+            CCareerLevel finishedLevel = m_CurrentPlayingLevel;
             SetCurrentPlayingLevel(null);
+            finishedLevel.SetIsActive(isSuccess);
 
             if (isSuccess)
             {

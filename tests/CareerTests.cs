@@ -2,7 +2,7 @@ using UnityEngine;
 using Xunit;
 
 // The career map (CareerStart, CareerLevel1..5; Path0..6 join 0-1 Easy, 0-2 Hard, 1-2 Medium, 1-3, 2-4, 3-5, 4-5):
-// paths, difficulties, erasing, a level chosen while another is in play, the end at 100 %.
+// paths (a won level no longer playable), difficulties, erasing, a level chosen while another is in play, the end at 100 %.
 public class CareerTests : GameTest
 {
     // Started on a saved career with these levels lit and the tutorials off; the career screen up.
@@ -49,6 +49,12 @@ public class CareerTests : GameTest
 
         Run("tap CareerLevel1", "wait 2");
         Assert.Equal("Career", Screen());
+
+        Run("drag TouchArea 300,0", "wait 2", "tap CareerLevel3", "wait 2");
+        Guess(Code());
+        Run("wait 10", "tap EndGameButton", "wait 1", "tap ContinueShoulder", "wait 3", "tap CareerLevel3", "wait 2");
+        Assert.Equal("Career", Screen());
+        Assert.True(Career.m_CareerLevels[3].IsActive());
     }
 
     [Fact]
