@@ -17,6 +17,14 @@ public class CareerTests : GameTest
         Run("tap ShoulderCareerPlay", "wait 1");
     }
 
+    // The level played and won, and the map back.
+    private void WinLevel(int level)
+    {
+        Run("tap CareerLevel" + level, "wait 2");
+        Guess(Code());
+        Run("wait 10", "tap EndGameButton", "wait 1", "tap ContinueShoulder", "wait 3");
+    }
+
     private static bool PathLit(int path)
     {
         return GameObject.Find("Path" + path).GetComponent<CCareerLevelPath>().IsActive();
@@ -50,9 +58,9 @@ public class CareerTests : GameTest
         Run("tap CareerLevel1", "wait 2");
         Assert.Equal("Career", Screen());
 
-        Run("drag TouchArea 300,0", "wait 2", "tap CareerLevel3", "wait 2");
-        Guess(Code());
-        Run("wait 10", "tap EndGameButton", "wait 1", "tap ContinueShoulder", "wait 3", "tap CareerLevel3", "wait 2");
+        Run("drag TouchArea 300,0", "wait 2");
+        WinLevel(3);
+        Run("tap CareerLevel3", "wait 2");
         Assert.Equal("Career", Screen());
         Assert.True(Career.m_CareerLevels[3].IsActive());
     }
@@ -101,9 +109,7 @@ public class CareerTests : GameTest
     public void LastLevelWonCongratulatesWithBlinkingBulbs()
     {
         OpenCareer(0, 2, 3, 4, 5);
-        Run("tap CareerLevel1", "wait 2");
-        Guess(Code());
-        Run("wait 10", "tap EndGameButton", "wait 1", "tap ContinueShoulder", "wait 3");
+        WinLevel(1);
 
         string show = Run("show");
         Assert.Contains("Percents 100", show);
