@@ -28,7 +28,7 @@ public class CCareerInfoPanel : MonoBehaviour
         m_Progress.SetProgressValue(percents);
     }
 
-    private void OnDisabled()
+    private void OnDisable()
     {
         StopCounterSound();
     }

@@ -124,6 +124,8 @@ public class CDoors : MonoBehaviour
 			m_DoorsFront.transform.localPosition = m_OpenedPosition;
 			m_DoorsState = EDoorsState.Opened;
 			m_Progress = 1.0f;
+			m_TextMoveArea.enabled = true;
+			m_TextMoveArea.m_TouchArea.m_TouchCollider.m_Touchable = true;
 		}
 		else if (m_DoorsState != EDoorsState.Opening && m_DoorsState != EDoorsState.Opened)
 		{

@@ -290,7 +290,7 @@ public class CGameEnd : MonoBehaviour {
             WasDeactivated = false;
         }
         public void Update(float timeFromStart, float delay) {
-            if (StartTime + delay <= timeFromStart && EndTime + delay >= timeFromStart) {
+            if (StartTime + delay <= timeFromStart && (EndTime + delay >= timeFromStart || !WasActivated)) {
                 if (!WasActivated) {
                     WasActivated = true;
                     if (OnActivatedAction != null) {

@@ -169,7 +169,7 @@ public class CNumber : MonoBehaviour
 
             if ( isForwardAnimation && digit < startFrom && m_ActualDigit != null ) // For example forward from 5 to 1 goes through 9 and 0
                 endTo = digit + 10;
-            else if ( !isForwardAnimation && digit > startFrom && m_ActualDigit != null )
+            else if ( !isForwardAnimation && digit > startFrom )
                 endTo = digit - 10;
             else
                 endTo = digit;

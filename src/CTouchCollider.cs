@@ -36,7 +36,7 @@ public class CTouchCollider : MonoBehaviour
         {
             Vector3 pos0 = transform.position + m_BaseRadius * new Vector3(Mathf.Cos(0f), Mathf.Sin(0f), 0f);
             Vector3 pos1;
-            for (int idx = 0; idx <= 32; ++idx)
+            for (int idx = 0; idx <= 64; ++idx)
             {
                 float angle = Mathf.PI * 2.0f / 64.0f * idx;
                 pos1 = transform.position + m_BaseRadius * new Vector3(Mathf.Cos(angle), Mathf.Sin(angle), 0f);

@@ -588,11 +588,11 @@ public class SavedGame
         public void Save(Dictionary<string, string> savedDict)
         {
             {
-                int musicVolume = (int)(MusicVolume * 100);
+                int musicVolume = Mathf.RoundToInt(MusicVolume * 100);
                 savedDict[MUSIC_VOLUME_KEY] = musicVolume.ToString();
             }
             {
-                int sfxVolume = (int)(SfxVolume * 100);
+                int sfxVolume = Mathf.RoundToInt(SfxVolume * 100);
                 savedDict[SFX_VOLUME_KEY] = sfxVolume.ToString();
             }
             savedDict[GAME_DIFFICULTY_KEY] = ((int)GameDifficulty).ToString();

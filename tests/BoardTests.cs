@@ -100,6 +100,13 @@ public class BoardTests : GameTest
         Assert.Empty(Board.m_TopScores[EGameDifficulty.Easy]);
         Run("tap EndGameButton", "wait 1");
         Assert.Contains("ReplayShoulder", Shown());
+
+        Run("tap ReplayShoulder", "wait 1");
+        Lose();
+        UnityEngine.EngineHost.Frame(3f);
+        Assert.Contains("TRY IT AGAIN!", Watch(0.5f));
+        Run("tap EndGameButton", "wait 1");
+        Assert.Contains("ReplayShoulder", Shown());
     }
 
     [Theory]
