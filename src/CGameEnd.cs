@@ -40,24 +40,24 @@ public class CGameEnd : MonoBehaviour {
     public float m_RotAngle = 3f;
     public float m_Delay = 1.7f;
     private Vector2 m_TextSize = new Vector2(300f, 600f);
-    private List<CGameEnd.GameEndStep> m_GameEndStepsVictory;
-    private List<CGameEnd.GameEndStep> m_GameEndStepsGameOver;
-    private List<CGameEnd.GameEndStep> m_GameEndStepsCurrent;
+    private List<GameEndStep> m_GameEndStepsVictory;
+    private List<GameEndStep> m_GameEndStepsGameOver;
+    private List<GameEndStep> m_GameEndStepsCurrent;
     private Action OnGuiAction;
     public CGameEnd() {
-        m_GameEndStepsVictory = new List<CGameEnd.GameEndStep>();
-        m_GameEndStepsVictory.Add(new CGameEnd.GameEndStep(2.5f, 2.8f, new Action(Step1Action), new Action<float>(FadeScreen)));
-        m_GameEndStepsVictory.Add(new CGameEnd.GameEndStep(3f, 3.5f, new Action(Step2ActionVictory), null));
-        m_GameEndStepsVictory.Add(new CGameEnd.GameEndStep(3.5f, 3.8f, new Action(Step3ActionVictory), new Action<float>(TextFadeIn)));
-        m_GameEndStepsVictory.Add(new CGameEnd.GameEndStep(3.8f, 5.5f, new Action(Step4ActionVictory), null));
-        m_GameEndStepsVictory.Add(new CGameEnd.GameEndStep(5.5f, 5.7f, null, new Action<float>(TextFadeOut)));
-        m_GameEndStepsVictory.Add(new CGameEnd.GameEndStep(6f, 6.3f, new Action(Step6ActionVictory), new Action<float>(TextFadeIn)));
-        m_GameEndStepsVictory.Add(new CGameEnd.GameEndStep(6.3f, 7f, new Action(Step7ActionVictory), null));
-        m_GameEndStepsVictory.Add(new CGameEnd.GameEndStep(7f, 7.2f, null, new Action<float>(TextFadeOut)));
-        m_GameEndStepsVictory.Add(new CGameEnd.GameEndStep(8f, 8.3f, new Action(Step9ActionVictory), new Action<float>(TextFadeIn)));
-        m_GameEndStepsGameOver = new List<CGameEnd.GameEndStep>();
-        m_GameEndStepsGameOver.Add(new CGameEnd.GameEndStep(2.5f, 2.8f, new Action(Step1Action), new Action<float>(FadeScreen)));
-        m_GameEndStepsGameOver.Add(new CGameEnd.GameEndStep(2.5f, 2.8f, new Action(Step2ActionGameOver), new Action<float>(TextFadeIn)));
+        m_GameEndStepsVictory = new List<GameEndStep>();
+        m_GameEndStepsVictory.Add(new GameEndStep(2.5f, 2.8f, Step1Action, FadeScreen));
+        m_GameEndStepsVictory.Add(new GameEndStep(3f, 3.5f, Step2ActionVictory, null));
+        m_GameEndStepsVictory.Add(new GameEndStep(3.5f, 3.8f, Step3ActionVictory, TextFadeIn));
+        m_GameEndStepsVictory.Add(new GameEndStep(3.8f, 5.5f, Step4ActionVictory, null));
+        m_GameEndStepsVictory.Add(new GameEndStep(5.5f, 5.7f, null, TextFadeOut));
+        m_GameEndStepsVictory.Add(new GameEndStep(6f, 6.3f, Step6ActionVictory, TextFadeIn));
+        m_GameEndStepsVictory.Add(new GameEndStep(6.3f, 7f, Step7ActionVictory, null));
+        m_GameEndStepsVictory.Add(new GameEndStep(7f, 7.2f, null, TextFadeOut));
+        m_GameEndStepsVictory.Add(new GameEndStep(8f, 8.3f, Step9ActionVictory, TextFadeIn));
+        m_GameEndStepsGameOver = new List<GameEndStep>();
+        m_GameEndStepsGameOver.Add(new GameEndStep(2.5f, 2.8f, Step1Action, FadeScreen));
+        m_GameEndStepsGameOver.Add(new GameEndStep(2.5f, 2.8f, Step2ActionGameOver, TextFadeIn));
     }
     public void Play(bool isVictory, EGameType gameType, int score, bool newMaxScore) {
         m_IsVictory = isVictory;
@@ -66,10 +66,10 @@ public class CGameEnd : MonoBehaviour {
         m_Time = m_GameBoard.m_ScoreTime.GetTime();
         m_Score = score;
         m_NewMaxScore = newMaxScore;
-        foreach (CGameEnd.GameEndStep item in m_GameEndStepsCurrent) {
-            item.Clear();
+        foreach (GameEndStep step in m_GameEndStepsCurrent) {
+            step.Clear();
         }
-        base.gameObject.SetActive(true);
+        gameObject.SetActive(true);
         m_IsActive = true;
     }
     public void Clear() {
@@ -83,13 +83,13 @@ public class CGameEnd : MonoBehaviour {
         StopCounterSound();
         m_OvationParticle.Stop();
         m_OvationParticle.Clear();
-        base.gameObject.SetActive(false);
+        gameObject.SetActive(false);
     }
     private void Start() {
-        m_EndGameButton.OnClick += new Action(HandleOnEndGameButtonClick);
-        m_ReplayShoulder.m_Button.OnClick += new Action(HandleOnReplayButtonClick);
-        m_ContinueShoulder.m_Button.OnClick += new Action(HandleOnContinueButtonClick);
-        m_GameMenuShoulder.m_Button.OnClick += new Action(HandleOnGameMenuButtonClick);
+        m_EndGameButton.OnClick += HandleOnEndGameButtonClick;
+        m_ReplayShoulder.m_Button.OnClick += HandleOnReplayButtonClick;
+        m_ContinueShoulder.m_Button.OnClick += HandleOnContinueButtonClick;
+        m_GameMenuShoulder.m_Button.OnClick += HandleOnGameMenuButtonClick;
         Utils.FixFontSize(ref m_SmallFont, 35f);
         Utils.FixFontSize(ref m_LargeFont, 58f);
     }
@@ -99,8 +99,8 @@ public class CGameEnd : MonoBehaviour {
     private void Update() {
         if (m_IsActive) {
             m_TimeFromStart += Time.deltaTime;
-            foreach (CGameEnd.GameEndStep item in m_GameEndStepsCurrent) {
-                item.Update(m_TimeFromStart, m_Delay);
+            foreach (GameEndStep step in m_GameEndStepsCurrent) {
+                step.Update(m_TimeFromStart, m_Delay);
             }
         }
         if (m_ScorePanel.IsActive()) {
@@ -153,8 +153,8 @@ public class CGameEnd : MonoBehaviour {
     }
     private void HandleOnContinueButtonClick() {
         HideShoulders();
-        ((CGameScreenMainMenu)(object)m_GameBoard.m_GameLogic.m_Screens[0]).SetDefaultState();
-        ((CGameScreenCareer)(object)m_GameBoard.m_GameLogic.m_Screens[3]).m_BackToScreen = m_GameBoard.m_GameLogic.m_Screens[0];
+        ((CGameScreenMainMenu)m_GameBoard.m_GameLogic.m_Screens[0]).SetDefaultState();
+        ((CGameScreenCareer)m_GameBoard.m_GameLogic.m_Screens[3]).m_BackToScreen = m_GameBoard.m_GameLogic.m_Screens[0];
         m_GameBoard.m_GameLogic.m_ScreenTransition.TransiteToScreen(m_GameBoard, m_GameBoard.m_GameLogic.m_Screens[3]);
     }
     private void HandleOnGameMenuButtonClick() {
@@ -167,9 +167,9 @@ public class CGameEnd : MonoBehaviour {
         m_GameMenuShoulder.Reset();
     }
     private void SetFadeAlpha(float alpha) {
-        Color color = base.renderer.material.color;
+        Color color = renderer.material.color;
         color.a = alpha;
-        base.renderer.material.color = color;
+        renderer.material.color = color;
     }
     private void TextFadeIn(float updateProgress) {
         m_TextAlpha = updateProgress;
@@ -189,12 +189,12 @@ public class CGameEnd : MonoBehaviour {
         PlayShoulderSound();
     }
     private void Step2ActionGameOver() {
-        OnGuiAction = new Action(GuiGameOver);
+        OnGuiAction = GuiGameOver;
         m_EndGameButtonAnimator.Show(false);
         m_GameBoard.m_GameLogic.m_Advertising.Show(EAdvertisingType.SponsorPay);
     }
     private void Step3ActionVictory() {
-        OnGuiAction = new Action(GuiMoves);
+        OnGuiAction = GuiMoves;
     }
     private void Step4ActionVictory() {
         int score = m_ScoreTime.GetScore();
@@ -203,7 +203,7 @@ public class CGameEnd : MonoBehaviour {
         CAudioManager.Instance.PlayMusic(CAudioManager.Instance.m_Level_Music_ScoreTheme);
     }
     private void Step6ActionVictory() {
-        OnGuiAction = new Action(GuiTimeBonus);
+        OnGuiAction = GuiTimeBonus;
     }
     private void Step7ActionVictory() {
         m_ScoreTime.SetTimeToZero();
@@ -212,10 +212,10 @@ public class CGameEnd : MonoBehaviour {
     }
     private void Step9ActionVictory() {
         if (m_NewMaxScore) {
-            OnGuiAction = new Action(GuiExcelent);
+            OnGuiAction = GuiExcelent;
         }
         else {
-            OnGuiAction = new Action(GuiWellDone);
+            OnGuiAction = GuiWellDone;
         }
         m_EndGameButtonAnimator.Show(false);
         if (!m_Review.ShowOnVictory()) {
@@ -229,47 +229,42 @@ public class CGameEnd : MonoBehaviour {
         GUI.Label(rect, text, guiStyle);
     }
     private void GuiGameOver() {
-        Rect rect = Utils.GetRect(base.gameObject.transform.position + new Vector3(-35f, 170f, 0f), m_TextSize);
-        DrawText(rect, "THIS CODE WAS TOUGH", m_SmallFont);
-        rect = Utils.GetRect(base.gameObject.transform.position + new Vector3(-35f, 130f, 0f), m_TextSize);
-        DrawText(rect, "TRY IT AGAIN!", m_LargeFont);
-        rect = Utils.GetRect(base.gameObject.transform.position + new Vector3(-35f, 90f, 0f), m_TextSize);
-        DrawText(rect, GetRowTimeString("         "), m_SmallFont);
+        Rect rect = Utils.GetRect(gameObject.transform.position + new Vector3(-35f, 170f, 0f), m_TextSize);
+        DrawText(rect, THIS_CODE_WAS_TOUGH, m_SmallFont);
+        rect = Utils.GetRect(gameObject.transform.position + new Vector3(-35f, 130f, 0f), m_TextSize);
+        DrawText(rect, TRY_IT_AGAIN, m_LargeFont);
+        rect = Utils.GetRect(gameObject.transform.position + new Vector3(-35f, 90f, 0f), m_TextSize);
+        DrawText(rect, GetRowTimeString(ROW_TIME_SPACE_GAMEOVER), m_SmallFont);
     }
     private void GuiMoves() {
-        Rect rect = Utils.GetRect(base.gameObject.transform.position + new Vector3(-35f, 65f, 0f), m_TextSize);
-        DrawText(rect, "MOVES:", m_LargeFont);
+        Rect rect = Utils.GetRect(gameObject.transform.position + new Vector3(-35f, 65f, 0f), m_TextSize);
+        DrawText(rect, MOVES, m_LargeFont);
     }
     private void GuiTimeBonus() {
-        Rect rect = Utils.GetRect(base.gameObject.transform.position + new Vector3(-35f, 65f, 0f), m_TextSize);
-        DrawText(rect, "TIME BONUS:", m_LargeFont);
+        Rect rect = Utils.GetRect(gameObject.transform.position + new Vector3(-35f, 65f, 0f), m_TextSize);
+        DrawText(rect, TIME_BONUS, m_LargeFont);
     }
     private void GuiWellDone() {
-        Rect rect = Utils.GetRect(base.gameObject.transform.position + new Vector3(-35f, 95f, 0f), m_TextSize);
-        DrawText(rect, "WELL  DONE!", m_LargeFont);
-        rect = Utils.GetRect(base.gameObject.transform.position + new Vector3(-35f, 55f, 0f), m_TextSize);
-        DrawText(rect, GetRowTimeString("     "), m_SmallFont);
+        Rect rect = Utils.GetRect(gameObject.transform.position + new Vector3(-35f, 95f, 0f), m_TextSize);
+        DrawText(rect, WELL_DONE, m_LargeFont);
+        rect = Utils.GetRect(gameObject.transform.position + new Vector3(-35f, 55f, 0f), m_TextSize);
+        DrawText(rect, GetRowTimeString(ROW_TIME_SPACE_VICTORY), m_SmallFont);
     }
     private void GuiExcelent() {
-        Rect rect = Utils.GetRect(base.gameObject.transform.position + new Vector3(-35f, 125f, 0f), m_TextSize);
-        DrawText(rect, "EXCELENT!", m_LargeFont);
-        rect = Utils.GetRect(base.gameObject.transform.position + new Vector3(-35f, 85f, 0f), m_TextSize);
-        DrawText(rect, "NEW HIGH SCORE", m_SmallFont);
-        rect = Utils.GetRect(base.gameObject.transform.position + new Vector3(-35f, 55f, 0f), m_TextSize);
-        DrawText(rect, GetRowTimeString(" "), m_SmallFont);
+        Rect rect = Utils.GetRect(gameObject.transform.position + new Vector3(-35f, 125f, 0f), m_TextSize);
+        DrawText(rect, EXCELENT, m_LargeFont);
+        rect = Utils.GetRect(gameObject.transform.position + new Vector3(-35f, 85f, 0f), m_TextSize);
+        DrawText(rect, NEW_HIGH_SCORE, m_SmallFont);
+        rect = Utils.GetRect(gameObject.transform.position + new Vector3(-35f, 55f, 0f), m_TextSize);
+        DrawText(rect, GetRowTimeString(ROW_TIME_SPACE_EXCELENT), m_SmallFont);
     }
     private string GetRowTimeString(string space) {
-        int num = m_Time / 60;
-        int num2 = m_Time % 60;
-        string text = string.Format("{0,2}", m_GameBoard.m_PinchGrid.m_ActiveRow + 1);
-        string text2 = string.Format("{0,2}", num.ToString("00", CultureInfo.InvariantCulture));
-        string text3 = string.Format("{0,2}", num2.ToString("00", CultureInfo.InvariantCulture));
-        return string.Format("Row:{0}{3}Time: {1}:{2}", new object[4] {
-            text,
-            text2,
-            text3,
-            space
-        });
+        int minutes = m_Time / 60;
+        int seconds = m_Time % 60;
+        string row = string.Format(FIXED_POS, m_GameBoard.m_PinchGrid.m_ActiveRow + 1);
+        string minutesText = string.Format(FIXED_POS, minutes.ToString("00", CultureInfo.InvariantCulture));
+        string secondsText = string.Format(FIXED_POS, seconds.ToString("00", CultureInfo.InvariantCulture));
+        return string.Format(ROW_TIME, row, minutesText, secondsText, space);
     }
     private class GameEndStep {
         private float StartTime;
@@ -298,8 +293,7 @@ public class CGameEnd : MonoBehaviour {
                     }
                 }
                 if (UpdateAction != null) {
-                    float obj = Mathf.InverseLerp(StartTime + delay, EndTime + delay, timeFromStart);
-                    UpdateAction(obj);
+                    UpdateAction(Mathf.InverseLerp(StartTime + delay, EndTime + delay, timeFromStart));
                 }
             }
             else if (UpdateAction != null && !WasDeactivated && timeFromStart >= EndTime + delay) {
