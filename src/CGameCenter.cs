@@ -35,21 +35,19 @@ public class CGameCenter : MonoBehaviour {
         "YOUR_ACHIEVEMENT_ID_25"
     };
     private bool m_Initialized;
-    public CGameCenter() {
-    }
     public void Init() {
         if (PlayGameServices.isSignedIn()) {
             m_Initialized = true;
         }
-        GPGManager.authenticationSucceededEvent += new Action<string>(HandleGPGManagerauthenticationSucceededEvent);
-        GPGManager.userSignedOutEvent += new Action(OnGPGUserSignedOut);
-        GPGManager.incrementAchievementFailedEvent += new Action<string, string>(HandleGPGManagerincrementAchievementFailedEvent);
-        GPGManager.submitScoreFailedEvent += new Action<string, string>(HandleGPGManagersubmitScoreFailedEvent);
-        GPGManager.unlockAchievementFailedEvent += new Action<string, string>(HandleGPGManagerunlockAchievementFailedEvent);
-        GPGManager.authenticationFailedEvent += new Action<string>(HandleGPGManagerauthenticationFailedEvent);
-        GPGManager.incrementAchievementSucceededEvent += new Action<string, bool>(HandleGPGManagerincrementAchievementSucceededEvent);
-        GPGManager.submitScoreSucceededEvent += new Action<string, Dictionary<string, object>>(HandleGPGManagersubmitScoreSucceededEvent);
-        GPGManager.unlockAchievementSucceededEvent += new Action<string, bool>(HandleGPGManagerunlockAchievementSucceededEvent);
+        GPGManager.authenticationSucceededEvent += HandleGPGManagerauthenticationSucceededEvent;
+        GPGManager.userSignedOutEvent += OnGPGUserSignedOut;
+        GPGManager.incrementAchievementFailedEvent += HandleGPGManagerincrementAchievementFailedEvent;
+        GPGManager.submitScoreFailedEvent += HandleGPGManagersubmitScoreFailedEvent;
+        GPGManager.unlockAchievementFailedEvent += HandleGPGManagerunlockAchievementFailedEvent;
+        GPGManager.authenticationFailedEvent += HandleGPGManagerauthenticationFailedEvent;
+        GPGManager.incrementAchievementSucceededEvent += HandleGPGManagerincrementAchievementSucceededEvent;
+        GPGManager.submitScoreSucceededEvent += HandleGPGManagersubmitScoreSucceededEvent;
+        GPGManager.unlockAchievementSucceededEvent += HandleGPGManagerunlockAchievementSucceededEvent;
     }
     public void Authenticate() {
         if (!PlayGameServices.isSignedIn()) {
@@ -77,8 +75,7 @@ public class CGameCenter : MonoBehaviour {
         m_Initialized = false;
     }
     public bool IsInitialized() {
-        bool flag = PlayGameServices.isSignedIn();
-        return m_Initialized && flag;
+        return m_Initialized && PlayGameServices.isSignedIn();
     }
     public void ShowAchievements() {
         if (!IsInitialized()) {
@@ -99,11 +96,11 @@ public class CGameCenter : MonoBehaviour {
         ResetAchievementsAndroid();
     }
     private void ResetAchievementsAndroid() {
-        WWWForm wWWForm = new WWWForm();
-        WWW wwwRequest = new WWW("https://www.googleapis.com/games/v1management/achievements/reset", wWWForm);
+        WWWForm form = new WWWForm();
+        WWW wwwRequest = new WWW(m_ResetAllAchievementsUrl, form);
         StartCoroutine(WaitForRequest(wwwRequest));
     }
-    private void ResetAchievementAndroid(CGameCenter.EAchievement achievement) {
+    private void ResetAchievementAndroid(EAchievement achievement) {
     }
     private IEnumerator WaitForRequest(WWW www) {
         yield return www;
@@ -127,24 +124,23 @@ public class CGameCenter : MonoBehaviour {
         }
         PlayGameServices.submitScore(key, score);
     }
-    public void SaveAchievement(CGameCenter.EAchievement achievement) {
+    public void SaveAchievement(EAchievement achievement) {
         if (!IsInitialized()) {
             return;
         }
         string achievementKey = GetAchievementKey(achievement);
         PlayGameServices.unlockAchievement(achievementKey, true);
     }
-    public void SaveAchievement(CGameCenter.EAchievement achievement, int currentStep, int totalSteps) {
+    public void SaveAchievement(EAchievement achievement, int currentStep, int totalSteps) {
         if (!IsInitialized()) {
             return;
         }
         string achievementKey = GetAchievementKey(achievement);
         List<GPGAchievementMetadata> allAchievementMetadata = PlayGameServices.getAllAchievementMetadata();
-        foreach (GPGAchievementMetadata item in allAchievementMetadata) {
-            if (item.achievementId == achievementKey) {
-                int num = (int)item.completedSteps;
-                if (currentStep > num) {
-                    PlayGameServices.incrementAchievement(achievementKey, currentStep - num);
+        foreach (GPGAchievementMetadata metadata in allAchievementMetadata) {
+            if (metadata.achievementId == achievementKey) {
+                if (currentStep > metadata.completedSteps) {
+                    PlayGameServices.incrementAchievement(achievementKey, currentStep - metadata.completedSteps);
                 }
                 break;
             }
@@ -155,88 +151,88 @@ public class CGameCenter : MonoBehaviour {
             return;
         }
         if (score >= 200000) {
-            SaveAchievement(CGameCenter.EAchievement.TeslasChallenger);
+            SaveAchievement(EAchievement.TeslasChallenger);
         }
         if (score >= 225000) {
-            SaveAchievement(CGameCenter.EAchievement.TeslasTeammate);
+            SaveAchievement(EAchievement.TeslasTeammate);
         }
         if (score >= 250000) {
-            SaveAchievement(CGameCenter.EAchievement.TeslasSuccessor);
+            SaveAchievement(EAchievement.TeslasSuccessor);
         }
         if (winGames == 1) {
-            SaveAchievement(CGameCenter.EAchievement.WelcomePlug);
+            SaveAchievement(EAchievement.WelcomePlug);
         }
         if (winGames <= 5) {
-            SaveAchievement(CGameCenter.EAchievement.Innovator, winGames, 5);
+            SaveAchievement(EAchievement.Innovator, winGames, 5);
         }
         if (winGames <= 10) {
-            SaveAchievement(CGameCenter.EAchievement.Inventor, winGames, 10);
+            SaveAchievement(EAchievement.Inventor, winGames, 10);
         }
         if (winGames <= 25) {
-            SaveAchievement(CGameCenter.EAchievement.Mastermind, winGames, 25);
+            SaveAchievement(EAchievement.Mastermind, winGames, 25);
         }
         if (rows == 6) {
-            SaveAchievement(CGameCenter.EAchievement.GoodCodeBreaker);
+            SaveAchievement(EAchievement.GoodCodeBreaker);
         }
         if (rows == 5) {
-            SaveAchievement(CGameCenter.EAchievement.GreatCodeBreaker);
+            SaveAchievement(EAchievement.GreatCodeBreaker);
         }
         if (rows == 4) {
-            SaveAchievement(CGameCenter.EAchievement.ExcellentCodeBreaker);
+            SaveAchievement(EAchievement.ExcellentCodeBreaker);
         }
         if (rows == 3) {
-            SaveAchievement(CGameCenter.EAchievement.FantasticCodeBreaker);
+            SaveAchievement(EAchievement.FantasticCodeBreaker);
         }
         if (rows == 2) {
-            SaveAchievement(CGameCenter.EAchievement.GeniusCodeBreaker);
+            SaveAchievement(EAchievement.GeniusCodeBreaker);
         }
         if (rows == 1) {
-            SaveAchievement(CGameCenter.EAchievement.LuckyBreaker);
+            SaveAchievement(EAchievement.LuckyBreaker);
         }
         if (gameTime <= 60 && gameDifficulty == EGameDifficulty.Easy) {
-            SaveAchievement(CGameCenter.EAchievement.EasyRushMinute);
+            SaveAchievement(EAchievement.EasyRushMinute);
         }
         if (gameTime <= 60 && gameDifficulty == EGameDifficulty.Medium) {
-            SaveAchievement(CGameCenter.EAchievement.NormalRushMinute);
+            SaveAchievement(EAchievement.NormalRushMinute);
         }
         if (gameTime <= 60 && gameDifficulty == EGameDifficulty.Hard) {
-            SaveAchievement(CGameCenter.EAchievement.HardRushMinute);
+            SaveAchievement(EAchievement.HardRushMinute);
         }
         if (winGamesInARow == 5) {
-            SaveAchievement(CGameCenter.EAchievement.ThinkingMachine);
+            SaveAchievement(EAchievement.ThinkingMachine);
         }
     }
     public void CheckGameEndCareerAchievements(int careerPercentsComplete) {
         if (!IsInitialized()) {
             return;
         }
-        SaveAchievement(CGameCenter.EAchievement.SleepyHomestead, careerPercentsComplete, 20);
-        SaveAchievement(CGameCenter.EAchievement.DreamingVillage, careerPercentsComplete, 40);
-        SaveAchievement(CGameCenter.EAchievement.AwakeningTown, careerPercentsComplete, 60);
-        SaveAchievement(CGameCenter.EAchievement.DrowsyCity, careerPercentsComplete, 80);
-        SaveAchievement(CGameCenter.EAchievement.RushingMetropole, careerPercentsComplete, 100);
+        SaveAchievement(EAchievement.SleepyHomestead, careerPercentsComplete, 20);
+        SaveAchievement(EAchievement.DreamingVillage, careerPercentsComplete, 40);
+        SaveAchievement(EAchievement.AwakeningTown, careerPercentsComplete, 60);
+        SaveAchievement(EAchievement.DrowsyCity, careerPercentsComplete, 80);
+        SaveAchievement(EAchievement.RushingMetropole, careerPercentsComplete, 100);
     }
     public void CheckFirstRowAchievements(int rowTime, EGameDifficulty gameDifficulty) {
         if (!IsInitialized()) {
             return;
         }
         if (rowTime <= 3 && gameDifficulty == EGameDifficulty.Easy) {
-            SaveAchievement(CGameCenter.EAchievement.EasyLightningMind);
+            SaveAchievement(EAchievement.EasyLightningMind);
         }
         if (rowTime <= 4 && gameDifficulty == EGameDifficulty.Medium) {
-            SaveAchievement(CGameCenter.EAchievement.NormalLightningMind);
+            SaveAchievement(EAchievement.NormalLightningMind);
         }
         if (rowTime <= 5 && gameDifficulty == EGameDifficulty.Hard) {
-            SaveAchievement(CGameCenter.EAchievement.HardLightningMind);
+            SaveAchievement(EAchievement.HardLightningMind);
         }
     }
-    private static string GetAchievementKey(CGameCenter.EAchievement achievement) {
+    private static string GetAchievementKey(EAchievement achievement) {
         return m_AchievementKeys[(int)achievement];
     }
-    private CGameCenter.EAchievement GetAchievementByKey(string achievementKey) {
+    private EAchievement GetAchievementByKey(string achievementKey) {
         for (int i = 0; i < m_AchievementKeys.Length; i++) {
             if (m_AchievementKeys[i] == achievementKey) {
-                return (CGameCenter.EAchievement)i;
+                return (EAchievement)i;
             }
         }
         throw new Exception();
