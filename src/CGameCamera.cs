@@ -4,12 +4,10 @@ public class CGameCamera : MonoBehaviour {
     public const float FIXED_HEIGHT = 1024f;
     private static CGameCamera m_Instance;
     public Camera m_Camera;
-    public CGameCamera() {
-    }
     public static CGameCamera Instance {
         get {
-            if ((UnityEngine.Object)m_Instance == (UnityEngine.Object)null) {
-                m_Instance = ((Component)Camera.main).GetComponent<CGameCamera>();
+            if (m_Instance == null) {
+                m_Instance = Camera.main.GetComponent<CGameCamera>();
             }
             return m_Instance;
         }
@@ -18,6 +16,6 @@ public class CGameCamera : MonoBehaviour {
         return FIXED_HEIGHT * GetCurrentScreenResolutionRatio();
     }
     private static float GetCurrentScreenResolutionRatio() {
-        return (float)Screen.width / (float)Screen.height;
+        return (float)Screen.width / Screen.height;
     }
 }

@@ -6,10 +6,6 @@ public class CGameMainMenuShadow : MonoBehaviour
     public Vector3 m_ShadowMinPosition;
     public Vector3 m_ShadowMaxPosition;
 
-    public CGameMainMenuShadow()
-    {
-    }
-
     public void SetDisplayShadow(bool isLightOn)
     {
         m_Shadow.SetActive(isLightOn);
