@@ -11,8 +11,8 @@ public class CGameMainMenuLamp : MonoBehaviour {
     public List<CGameMainMenuShadow> m_Shadows;
 
     private float m_Time = 0;
-    private float m_Flag = 0;
-    private int m_Flag2 = 0;
+    private float m_BlinkDelay = 0;
+    private int m_BlinkCount = 0;
 
     private bool m_IsLightOn = false;
 
@@ -23,8 +23,8 @@ public class CGameMainMenuLamp : MonoBehaviour {
     private bool m_IsActive = false;
 
     void Start () {
-        m_Flag = 0.5f;
-        m_Flag2 = 0;
+        m_BlinkDelay = 0.5f;
+        m_BlinkCount = 0;
         m_SwingProgress = 0;
         m_SwingTime = 0;
 
@@ -87,25 +87,25 @@ public class CGameMainMenuLamp : MonoBehaviour {
     private void UpdateLightBlinking()
     {
         m_Time += Time.deltaTime;
-        if (m_Time >= m_Flag)
+        if (m_Time >= m_BlinkDelay)
         {
             m_Time = 0;
 
-            if (m_Flag2 == 7)
+            if (m_BlinkCount == 7)
             {
-                m_Flag2 = 0;
-                m_Flag = UnityEngine.Random.Range(2.3333f, 4f);
+                m_BlinkCount = 0;
+                m_BlinkDelay = UnityEngine.Random.Range(2.3333f, 4f);
                 SetLightState(true);
 
                 CAudioManager.Instance.m_MainMenu_LampBlink.Play();
             }
             else
             {
-                m_Flag = UnityEngine.Random.Range(0.0166f, 0.06666f);
+                m_BlinkDelay = UnityEngine.Random.Range(0.0166f, 0.06666f);
                 m_IsLightOn = !m_IsLightOn;
                 SetLightState(m_IsLightOn);
             }
-            m_Flag2++;
+            m_BlinkCount++;
         }
     }
 
