@@ -12,7 +12,7 @@ public class CCareerEndCongratulation : MonoBehaviour
     public CAnimator m_ShowAnimator;
     public CAnimator m_HideAnimator;
 
-    public Vector2 m_RectSize = new Vector3(400, 200);
+    public Vector2 m_RectSize = new Vector2(400, 200);
 
     public Vector3 m_Text1Offset = new Vector3(0, -30, 0); 
     public Vector3 m_Text2Offset = new Vector3(0, -100, 0);

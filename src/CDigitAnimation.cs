@@ -32,10 +32,6 @@ public class CDigitAnimation : MonoBehaviour
 	{
 		m_Mesh = new Mesh();
 
-		float w = m_Size.x * 0.5f;
-		float h = m_Size.y * 0.5f;
-		float o = m_ChangeAnimation.Evaluate(m_Progress);
-
 		Vector3[] vertices = new Vector3[8];
 		Vector2[] uvs = new Vector2[8];
 		int[] triangles = new int[12] {3, 1, 0, 2, 1, 3, 7, 5, 4, 6, 5, 7};
@@ -164,7 +160,6 @@ public class CDigitAnimation : MonoBehaviour
 
 		m_State = EState.DOWN;
 		enabled = true;
-        m_NewDigit = m_Digit;
 
 		m_NewDigit = newDigit;
 	}

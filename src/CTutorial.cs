@@ -160,7 +160,7 @@ public class CTutorial : MonoBehaviour
     {
         foreach (CTouchCollider collider in m_TouchManager.m_Colliders)
         {
-            CInputHandleElement inputHandleElement = (collider as CTouchCollider).GetComponent<CInputHandleElement>();
+            CInputHandleElement inputHandleElement = collider.GetComponent<CInputHandleElement>();
 
             if (inputHandleElement != null)
             {
@@ -173,7 +173,7 @@ public class CTutorial : MonoBehaviour
     {
         foreach (CTouchCollider collider in m_TouchManager.m_Colliders)
         {
-            CInputHandleElement inputHandleElement = (collider as CTouchCollider).GetComponent<CInputHandleElement>();
+            CInputHandleElement inputHandleElement = collider.GetComponent<CInputHandleElement>();
 
             if (inputHandleElement != null)
             {
@@ -186,7 +186,7 @@ public class CTutorial : MonoBehaviour
     {
         foreach (CTouchCollider collider in m_TouchManager.m_Colliders)
         {
-            CInputHandleElement inputHandleElement = (collider as CTouchCollider).GetComponent<CInputHandleElement>();
+            CInputHandleElement inputHandleElement = collider.GetComponent<CInputHandleElement>();
 
             if (inputHandleElement != null)
             {
@@ -199,7 +199,7 @@ public class CTutorial : MonoBehaviour
     {
         foreach (CTouchCollider collider in m_TouchManager.m_Colliders)
         {
-            CInputHandleElement inputHandleElement = (collider as CTouchCollider).GetComponent<CInputHandleElement>();
+            CInputHandleElement inputHandleElement = collider.GetComponent<CInputHandleElement>();
 
             if (inputHandleElement != null)
             {
